@@ -22,5 +22,5 @@ public class DormeTixContentService : IDormeTixContentService
     public T? GetSite<T>() where T : class => Site() as T;
 
     public T? GetSettings<T>() where T : class
-        => Site()?.Children()?.FirstOrDefault(x => x.ContentType.Alias.InvariantContains("settings")) as T;
+        => Site()?.FirstChild(x => x.ContentType.Alias.InvariantContains("settings")) as T;
 }
