@@ -55,9 +55,9 @@ public class HtmlInjectorViewComponent : ViewComponent
         var page = request?.PublishedContent;
         // The site-wide settings child is the first child whose alias contains "settings",
         // compared case-insensitively.
-        var settings = _contentService.GetSite<IPublishedContent>();
-        var site = settings?.FirstChild(x => x.ContentType.Alias.ToLowerInvariant().Contains("settings"));
-        var htmlInjectorSettings = site?.FirstChild(x => x.IsDocumentType("htmlInjection"));
+        var site = _contentService.GetSite<IPublishedContent>();
+        var settings = site?.FirstChild(x => x.ContentType.Alias.ToLowerInvariant().Contains("settings"));
+        var htmlInjectorSettings = settings?.FirstChild(x => x.IsDocumentType("htmlInjection"));
 
         // An unknown or null location selects headHtml.
         var propertyAlias = "headHtml"; // default to `headHtml`
@@ -96,8 +96,8 @@ public class HtmlInjectorViewComponent : ViewComponent
                 var items = page.Value<BlockListModel>(propertyAlias);
                 if (items?.Any() == true)
                 {
-                    var settingsElements = items.Select(x => x.Content);
-                    elements.AddRange(settingsElements);
+                    var pageElements = items.Select(x => x.Content);
+                    elements.AddRange(pageElements);
                 }
             }
         }
