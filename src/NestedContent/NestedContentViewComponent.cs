@@ -38,17 +38,13 @@ public class RepeatableContentViewComponent : ViewComponent
             {
                 var itemType = item.GetType();
 
-                // The runtime type is kept so the partial receives the concrete view model rather
-                // than plain object.
-                var model = Convert.ChangeType(item, itemType);
-
                 // The suffix "ViewModel" is removed from the type name, so a type called
                 // HeroViewModel maps to "_Hero.cshtml".
                 var viewName = "_" + itemType.Name.Replace("ViewModel", string.Empty) + ".cshtml";
 
                 _items.Add(new NestedContentItemModel
                 {
-                    Model = model,
+                    Model = item,
                     ViewName = viewName,
                     ViewPath = viewPath
                 });
