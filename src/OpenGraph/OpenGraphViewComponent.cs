@@ -16,7 +16,7 @@ public class OpenGraphViewComponent : ViewComponent
 {
     private readonly IUmbracoContextFactory _umbracoContextFactory;
     private readonly IScopeProvider _scopeProvider;
-    private readonly Umbraco.Cms.Core.Models.PublishedContent.IVariationContextAccessor _variationContextAccessor;
+    private readonly IVariationContextAccessor _variationContextAccessor;
 
     /// <summary>
     ///     Initializes a new instance of the class.
@@ -24,7 +24,7 @@ public class OpenGraphViewComponent : ViewComponent
     public OpenGraphViewComponent(
         IUmbracoContextFactory umbracoContextFactory,
         IScopeProvider scopeProvider,
-        Umbraco.Cms.Core.Models.PublishedContent.IVariationContextAccessor variationContextAccessor)
+        IVariationContextAccessor variationContextAccessor)
     {
         _umbracoContextFactory = umbracoContextFactory;
         _scopeProvider = scopeProvider;
