@@ -33,7 +33,7 @@ public class BlockListViewComponent : ViewComponent
     /// <summary>
     /// Invoke the Block List ViewComponent
     /// </summary>
-    /// <param name="items">An enumaration of Block List items</param>
+    /// <param name="items">An enumeration of Block List items</param>
     /// <param name="viewPath">The path of the view to render</param>
     public IViewComponentResult Invoke(BlockListModel items, string viewPath = "~/Views/Shared/BlockList/")
     {

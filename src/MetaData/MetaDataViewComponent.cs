@@ -61,7 +61,7 @@ public class MetaDataViewComponent : ViewComponent
         // Page Title, fallback to Name
         string? metaTitle = this.GetValueIfExists<string>(page, "metaTitle");
 
-        // Page Desciption
+        // Page Description
         var metaDescription = this.GetValueIfExists<string>(page, "metaDescription");
 
         // Page Meta Keywords

@@ -23,7 +23,7 @@ public class RepeatableContentViewComponent : ViewComponent
     /// <summary>
     /// Invoke the Nested Content ViewComponent
     /// </summary>
-    /// <param name="items">An enumaration of Nested Content items</param>
+    /// <param name="items">An enumeration of Nested Content items</param>
     /// <param name="viewPath">The path of the view to render</param>
     public IViewComponentResult Invoke(IEnumerable<object> items, string viewPath = "~/Views/Shared/RepeatableContent/")
     {
